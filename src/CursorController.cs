@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class CursorController : MonoBehaviour
+{
+    // Курсор видим/не видим
+    public bool isVisibleCursorAndLock(bool visible)
+    {
+        // Returns whether the cursor was locked before this call, not the state just set.
+        bool isBool = Cursor.lockState == CursorLockMode.Locked;
+        Cursor.visible = visible;
+        if (visible)
+        {
+            Cursor.lockState = CursorLockMode.None;
+            return isBool;
+        }
+        Cursor.lockState = CursorLockMode.Locked;
+        return isBool;
+    }
+}
