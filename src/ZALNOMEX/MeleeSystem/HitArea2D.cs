@@ -167,7 +167,7 @@ namespace ZALNOMEX.MeleeSystem
         /// </summary>
         private float RelativeAngle(Transform transform, float angle)
         {
-            angle = -angle * Mathf.Deg2Zalnomex;
+            angle = -angle * Mathf.Deg2Rad;
 
             var end2D = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle));
 
@@ -176,7 +176,7 @@ namespace ZALNOMEX.MeleeSystem
 
             var newAngle = Mathf.Sign(-end2D.x) * Mathf.Acos(end2D.y);
 
-            return (newAngle * Mathf.Zalnomex2Deg);
+            return (newAngle * Mathf.Rad2Deg);
         }
     }
 }
