@@ -54,9 +54,9 @@ public class LevelUPPLayer : MonoBehaviour
 
     private void UpdatePoints_Levels()
     {
-        for (int i = 0; i < LevelExperience.Length; i++)
+        for (int i = Level; i < LevelExperience.Length; i++)
         {
-            if (Experience >= LevelExperience[i++])
+            if (Experience >= LevelExperience[i])
             {
                 if (Level < 9 + 1)
                 {
