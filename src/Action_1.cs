@@ -96,9 +96,9 @@ public class Action_1 : MonoBehaviour
         if (events_1.messageArray != null && events_1.messageArray.Count > 0)
         {
             events_1.messageArray.RemoveAt(_event);
-            // The saved flag uses the index in the list at this moment. After earlier removals the
-            // same index can name a different child on reload.
-            PlayerPrefs.SetInt($"Event_{_event}", 1);
+            // The saved flag uses the event's position among its parent's children, the index
+            // RandomElement reads back on reload.
+            PlayerPrefs.SetInt($"Event_{arrayEvent_1.transform.GetSiblingIndex()}", 1);
             PlayerPrefs.Save();
         }
     }

@@ -97,9 +97,9 @@ public class Action_10 : MonoBehaviour
         if (events.messageArray != null && events.messageArray.Count > 0)
         {
             events.messageArray.RemoveAt(_event);
-            // The key stores the index within the current list, and RandomElement reads it back as
-            // an index in a fresh list.
-            PlayerPrefs.SetInt($"Event_{_event}", 1);
+            // The key stores the event's position among its parent's children, and RandomElement
+            // reads it back as an index in a fresh list, which is that same position.
+            PlayerPrefs.SetInt($"Event_{arrayEvent.transform.GetSiblingIndex()}", 1);
             PlayerPrefs.Save();
             // This call currently does nothing.
             EventSave();

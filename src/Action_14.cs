@@ -121,7 +121,7 @@ public class Action_14 : MonoBehaviour
         {
             // Taking the shown event out of the list stops later picks from repeating it.
             events.messageArray.RemoveAt(_event);
-            PlayerPrefs.SetInt("Event_" + _event.ToString(), 1);
+            PlayerPrefs.SetInt("Event_" + arrayEvent.transform.GetSiblingIndex().ToString(), 1);
             PlayerPrefs.Save();
             EventSave();
         }

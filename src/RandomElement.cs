@@ -23,8 +23,9 @@ public class RandomElement : MonoBehaviour
         // ЭТО ДЛЯ УДАЛЕНИЯ
         for (int i = messageArray.Count - 1; i >= 0; i--)
         {
-            // The saved flags are keyed by the position in the list at the time of removal.
-            // Indices are walked from the end so that earlier positions stay valid while removing.
+            // The saved flags are keyed by the event's position among messageParent's children,
+            // which is its index in this fresh list. Indices are walked from the end so that earlier
+            // positions stay valid while removing.
             if (PlayerPrefs.GetInt($"Event_{i}", 0) == 1)
             {
                 messageArray.RemoveAt(i);
