@@ -51,8 +51,8 @@ public class Event_3 : MonoBehaviour
     {
         if (toggle.isOn)
         {
-            // stats[6] passes at 5 or more. Both branches only set the message and start the
-            // seven-second close.
+            // stats[6] passes at 5 or more. Failing costs 50 HP, which can kill, as WashCut's 25
+            // does. Both branches start the seven-second close.
             if (levelUPPLayer.stats[6] >= 5)
             {
                 message = "You heated an iron rod sharper in the flame of a torch and cauterized your wound.";
@@ -60,8 +60,14 @@ public class Event_3 : MonoBehaviour
             }
             else
             {
+                PlayerHealth.playerHP -= 50;
                 message = "You didn't burn the floor of your body with a red-hot rod, but you couldn't stop the infection (-50 hp).";
                 StartCoroutine(Wait());
+
+                if (PlayerHealth.playerHP <= 0)
+                {
+                    playerDeathController.PlayerDeath(true);
+                }
             }
         }
     }

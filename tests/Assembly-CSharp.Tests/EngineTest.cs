@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +52,18 @@ public abstract class EngineTest : IDisposable
         var manager = Add<PlayerActionManager>(Make("Input"));
         manager.gameObject.SetActive(true);
         return manager;
+    }
+
+    /// <summary>A LevelUPPLayer with its texts as children of the object.</summary>
+    protected static LevelUPPLayer AddLevelUp(GameObject go)
+    {
+        var level = go.AddComponent<LevelUPPLayer>();
+        TMP_Text Text(string name) => Add<TMP_Text>(Make(name, go));
+        level.experienceText = Text("Experience");
+        level.pointsText = Text("Points");
+        level.levelText = Text("Level");
+        level.statTexts = Enumerable.Range(0, 7).Select(i => Text("Stat_" + i)).ToArray();
+        return level;
     }
 
     /// <summary>Presses a key for one frame and releases it.</summary>

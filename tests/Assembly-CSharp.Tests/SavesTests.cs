@@ -146,12 +146,7 @@ public class SavesTests : EngineTest
     private static LevelUPPLayer NewLevelUp()
     {
         var go = Make("LevelUp");
-        var level = go.AddComponent<LevelUPPLayer>();
-        TMP_Text Text(string name) => Add<TMP_Text>(Make(name, go));
-        level.experienceText = Text("Experience");
-        level.pointsText = Text("Points");
-        level.levelText = Text("Level");
-        level.statTexts = Enumerable.Range(0, 7).Select(i => Text("Stat_" + i)).ToArray();
+        var level = AddLevelUp(go);
         go.SetActive(true);
         Engine.Step();
         return level;
