@@ -16,10 +16,8 @@ public class LadderMoveController : MonoBehaviour
             var skr = collision.gameObject.GetComponent<PlayerActionSpeedController>();
             var playerRig = collision.gameObject.GetComponent<PlayerMoveController>();
             var playerBody = collision.gameObject.GetComponent<Rigidbody>();
-            // This is normalized, so the speedLadder scale is lost and the climb speed is always
-            // one unit per second.
-            moveLadder = new Vector2(collision.rigidbody.linearVelocity.x, move.y) * speedLadder;
-            moveLadder.Normalize();
+            // Normalized first and then scaled, so the climb runs at speedLadder units per second.
+            moveLadder = new Vector2(collision.rigidbody.linearVelocity.x, move.y).normalized * speedLadder;
 
             // The && operators bind tighter than ||, so any ladder input enters this branch
             // without the null check on the body.

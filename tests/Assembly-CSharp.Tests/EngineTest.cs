@@ -66,11 +66,12 @@ public abstract class EngineTest : IDisposable
         return level;
     }
 
-    /// <summary>Presses a key for one frame and releases it.</summary>
+    /// <summary>Presses a key for one frame, then releases it for one.</summary>
     protected static void Tap(string control)
     {
         Engine.Press(control);
         Engine.Step();
         Engine.Release(control);
+        Engine.Step();
     }
 }
