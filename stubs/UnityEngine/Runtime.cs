@@ -33,7 +33,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         F = 102,
         R = 114,
         Mouse1 = 324,

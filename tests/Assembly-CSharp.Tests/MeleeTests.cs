@@ -264,7 +264,7 @@ public class MeleeTests : EngineTest
         Engine.Step();
         Assert.False(label.gameObject.activeSelf);
 
-        DamageInfoDrawer.AddInfo("3.0", Color.red, Vector3.zero, Vector3.back);
+        DamageInfoDrawer.AddInfo("3.0", Color.red, Vector3.zero, -Vector3.forward);
         Assert.Equal(1, drawer.transform.childCount);
         Assert.True(label.gameObject.activeSelf);
         Assert.Equal("3.0", label.text);
