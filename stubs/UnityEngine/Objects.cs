@@ -84,7 +84,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
+                foreach (var t in new[] { required.m_Type0, required.m_Type1 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
@@ -218,7 +218,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0, m_Type1;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }

@@ -154,11 +154,12 @@ namespace UnityEngine
         static RaycastHit[] Cast(Vector3 origin, Vector3 low, Vector3 high, bool isRay, Vector3 direction, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
+            var unit = direction.normalized;
             foreach (var collider in Colliders(layerMask))
             {
                 var (min, max) = Bounds(collider.transform, collider.LocalBox.center, collider.LocalBox.size);
-                if (Sweep(origin, low, high, isRay, direction.normalized, maxDistance, min, max, out float distance))
-                    hits.Add(new RaycastHit { collider = collider, distance = distance, point = Contact(origin, direction.normalized, distance, isRay, min, max) });
+                if (Sweep(origin, low, high, isRay, unit, maxDistance, min, max, out float distance))
+                    hits.Add(new RaycastHit { collider = collider, distance = distance, point = Contact(origin, unit, distance, isRay, min, max) });
             }
             return hits.ToArray();
         }
@@ -242,6 +243,7 @@ namespace UnityEngine
         static RaycastHit2D[] Cast(Vector2 origin, Vector2 extents, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth)
         {
             var hits = new List<RaycastHit2D>();
+            Vector3 high = extents, unit = direction.normalized;
             var colliders = Engine.ActiveObjects().Where(go => (layerMask & (1 << go.layer)) != 0 && go.transform.position.z >= minDepth && go.transform.position.z <= maxDepth)
                 .SelectMany(go => go.components.OfType<Collider2D>()).Where(c => c.enabled);
             foreach (var collider in colliders)
@@ -249,7 +251,6 @@ namespace UnityEngine
                 var (min, max) = Physics.Bounds(collider.transform, collider.LocalBox.offset, collider.LocalBox.size);
                 min.z = -1;
                 max.z = 1;
-                Vector3 high = extents, unit = direction.normalized;
                 if (Physics.Sweep(origin, -high, high, false, unit, distance, min, max, out float at))
                     hits.Add(new RaycastHit2D { collider = collider, distance = at, point = Physics.Contact(origin, unit, at, false, min, max) });
             }
