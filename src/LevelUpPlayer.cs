@@ -46,25 +46,26 @@ public class LevelUPPLayer : MonoBehaviour
 
     public void CompleteLevel()
     {
+        int previousExperience = Experience;
         Experience += 1250;
-        UpdatePoints_Levels();
+        UpdatePoints_Levels(previousExperience);
         UpdateUI();
         SaveData();
     }
 
-    private void UpdatePoints_Levels()
+    /// <summary>
+    /// Counts only the thresholds crossed since previousExperience: each gives one point, and the
+    /// level rises by one for each up to its cap of 10.
+    /// </summary>
+    private void UpdatePoints_Levels(int previousExperience)
     {
-        for (int i = Level; i < LevelExperience.Length; i++)
+        for (int i = System.Array.FindAll(LevelExperience, e => previousExperience >= e).Length; i < LevelExperience.Length; i++)
         {
             if (Experience >= LevelExperience[i])
             {
                 if (Level < 9 + 1)
                 {
                     Level++;
-                }
-                else
-                {
-                    Level = 9;
                 }
 
                 Points++;

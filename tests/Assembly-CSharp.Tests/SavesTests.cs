@@ -184,6 +184,23 @@ public class SavesTests : EngineTest
         Engine.Reset();
         level = NewLevelUp();
         Assert.Equal(new[] { "3750", "0", "2", "7", "10", "5", "3", "4", "3", "6" }, Texts(level));
+
+        // On fresh saves, past the cap of 10 the level holds and each threshold still gives its one point, also after a restart.
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        level = NewLevelUp();
+        var calls = 0;
+        (int, int, int) CompleteUpTo(int total)
+        {
+            for (; calls < total; calls++) level.CompleteLevel();
+            return (level.Experience, level.Level, level.Points);
+        }
+        Assert.Equal((106250, 10, 10), CompleteUpTo(85));
+        Assert.Equal((160000, 10, 11), CompleteUpTo(128));
+        Assert.Equal((161250, 10, 11), CompleteUpTo(129));
+        Engine.Reset();
+        level = NewLevelUp();
+        Assert.Equal((241250, 10, 12), CompleteUpTo(193));
     }
 
     [Fact]
