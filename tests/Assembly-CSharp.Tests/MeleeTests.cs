@@ -13,8 +13,8 @@ public class MeleeTests : EngineTest
     private static Damage Slash(float value, IWeaponSource source = null) => new Damage(source, new Damage.Pair(value, DamageType.Slash));
 
     /// <summary>
-    /// Moves the weapon between two physics steps. An area casts from its new position along its move,
-    /// for the length of the move.
+    /// Moves the weapon between two physics steps. An area sweeps from where it was at the last step
+    /// to where it is now.
     /// </summary>
     private static void Swing(WeaponHitArea area, Vector3 from, Vector3 to)
     {
@@ -78,12 +78,12 @@ public class MeleeTests : EngineTest
         var calls = new List<WeaponMultihitArea.HitData[]>();
         area.onHit += data => calls.Add(data);
 
-        Swing(weapon, new Vector3(0, 0, 4));
+        Swing(weapon, new Vector3(0, 0, 6));
         var hits = Assert.Single(calls);
         Assert.Equal(2, hits.Length);
         Assert.All(hits, h => Assert.Same(enemy.GetComponent<Collider>(), h.hit.collider));
-        Assert.Equal(1, hits[0].data.distance, 4);
-        Assert.Equal(100 - 10 * (2f / 3), enemy.enemyHealth, 3);
+        Assert.Equal(3, hits[0].data.distance, 4);
+        Assert.Equal(100 - 10 * (2f / 3) * 3, enemy.enemyHealth, 3);
     }
 
     [Fact]
@@ -99,9 +99,9 @@ public class MeleeTests : EngineTest
         var hits = new List<(RaycastHit hit, AreaData data)>();
         area.onHit += (hit, data) => hits.Add((hit, data));
 
-        Swing(weapon, new Vector3(0, 0, 2));
+        Swing(weapon, new Vector3(0, 0, 4));
         Assert.Empty(hits);
-        weapon.transform.position = new Vector3(0, 0, 3.5f);
+        weapon.transform.position = new Vector3(0, 0, 8);
         Engine.Step();
         Assert.Equal(2, hits.Count);
         Assert.All(hits, h => Assert.Equal(2, h.data.hitsCount));
@@ -121,10 +121,10 @@ public class MeleeTests : EngineTest
         weapon.SetActive(true);
         area.onHit += (hit, data) => multipliers.Add(data.directionMultiplier);
 
-        Swing(area, new Vector3(0, 0, 3), new Vector3(0, 0, 4));
+        Swing(area, new Vector3(0, 0, 3), new Vector3(0, 0, 5));
         var skewed = new Vector3(-Mathf.Sin(Mathf.Acos(0.75f)), 0, 0.75f);
-        Swing(area, new Vector3(0.3f, 0, 4.2f) - skewed, new Vector3(0.3f, 0, 4.2f));
-        Swing(area, new Vector3(-2, 0, 5), new Vector3(-1, 0, 5));
+        Swing(area, new Vector3(0.3f, 0, 4.8f) - skewed, new Vector3(0.3f, 0, 4.8f));
+        Swing(area, new Vector3(-2, 0, 5), new Vector3(0, 0, 5));
         Assert.Equal(new[] { 1f, 0.5f, 0f }, multipliers.Select(m => (float)System.Math.Round(m, 3)));
     }
 
@@ -226,14 +226,17 @@ public class MeleeTests : EngineTest
         enemy.AddComponent<BoxCollider2D>().size = new Vector2(1, 3);
         var info = Add<DamageInfo2D>(enemy, ("armor", NoResist), ("shieldProtection", NoResist));
         enemy.SetActive(true);
-        var weapon = Weapon(new Vector3(3, 0, 0));
+        var weapon = Weapon(new Vector3(1, 0, 0));
         HitArea2D Area2D(CastType2D type, Vector2 offset) => new HitArea2D { castType = type, offset = offset, radius = 0.1f, size = Vector2.one * 0.2f, angle = 30 };
         var area = Add<WeaponMultihitArea2D>(weapon, ("_areas", new[] { Area2D(CastType2D.Circle, Vector2.zero), Area2D(CastType2D.Box, Vector2.up), Area2D(CastType2D.Capsule, -Vector2.up), Area2D(CastType2D.Point, Vector2.up * 3) }),
             ("layer", (LayerMask)(1 << 11)), ("active", true), ("maxDepth", 1f));
         Add<DemoWeapon2D>(weapon, ("area", area), ("damage", Slash(10)), ("pixelsPerUnit", 2f));
 
-        Swing(weapon, new Vector3(5, 0, 0));
+        Swing(weapon, new Vector3(4, 0, 0));
         Engine.Step(12);
+        Assert.Empty(Shown(drawer));
+        weapon.transform.position = new Vector3(6, 0, 0);
+        Engine.Step(13);
         Assert.Equal(new[] { "7.5" }, Shown(drawer));
 
         enemy.transform.position = new Vector3(5, 0, 2);

@@ -55,7 +55,7 @@ namespace ZALNOMEX.MeleeSystem
             // measures movement from the previous position.
             data = GetAreaData(transform, timeDelta);
 
-            hits = GetHits(transform, data.position, data.direction, data.distance, mask);
+            hits = GetHits(transform, data.lastPosition, data.direction, data.distance, mask);
             // The position advances even when nothing is hit, so the next sweep starts from here.
             lastPosition = data.position;
             if (hits == null || hits.Length < 1) return false;
@@ -112,8 +112,8 @@ namespace ZALNOMEX.MeleeSystem
                     return Physics.SphereCastAll(position, radius, direction, distance, (int)layer);
                 case CastType.Capsule:
                     // The capsule runs from the offset point to offset2, both taken in the
-                    // transform's local space.
-                    return Physics.CapsuleCastAll(position, transform.TransformPoint(offset2), radius, direction, distance, (int)layer);
+                    // transform's local space; offset2 is taken back by the same move as the start.
+                    return Physics.CapsuleCastAll(position, transform.TransformPoint(offset2) - transform.TransformPoint(offset) + position, radius, direction, distance, (int)layer);
                 case CastType.Box:
                     // The box uses size directly as half extents, rotated by the transform and
                     // then by the local orientation in Euler degrees.

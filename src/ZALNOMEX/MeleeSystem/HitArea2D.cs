@@ -75,7 +75,7 @@ namespace ZALNOMEX.MeleeSystem
             // come from that offset.
             data = GetAreaData(transform, timeDelta);
 
-            hits = GetHits(transform, data.position, data.direction, data.distance, mask, minDepth, maxDepth);
+            hits = GetHits(transform, data.lastPosition, data.direction, data.distance, mask, minDepth, maxDepth);
 
             // Updated before the early return, so the next sweep starts from here even when
             // nothing was hit.
