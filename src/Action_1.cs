@@ -105,8 +105,9 @@ public class Action_1 : MonoBehaviour
 
     void Update()
     {
-        // Movement is locked while the chosen event is shown and released once it is hidden.
-        // Nothing happens before an event has been chosen.
+        // Movement is locked while the chosen event is shown and released once it is hidden, when
+        // the spot lets go of it so a later spot's lock holds. Nothing happens while no event is
+        // chosen.
         if (arrayEvent_1 != null)
         {
             if (arrayEvent_1.activeInHierarchy)
@@ -116,6 +117,7 @@ public class Action_1 : MonoBehaviour
             else
             {
                 playerMoveMapController_1.canMove = true;
+                arrayEvent_1 = null;
             }
         }
     }

@@ -114,7 +114,8 @@ public class Action_10 : MonoBehaviour
     {
         if (arrayEvent != null)
         {
-            // Movement on the map stays locked until the chosen event object is deactivated.
+            // Movement on the map stays locked until the chosen event object is deactivated; then
+            // the spot lets go of it, so a later spot's lock holds.
             if (arrayEvent.activeInHierarchy)
             {
                 playerMoveMapController.canMove = false;
@@ -122,6 +123,7 @@ public class Action_10 : MonoBehaviour
             else
             {
                 playerMoveMapController.canMove = true;
+                arrayEvent = null;
             }
         }
     }

@@ -132,11 +132,12 @@ public class Action_15 : MonoBehaviour
     void Update()
     {
         // Movement is locked only while the chosen event object is active and is freed once it is
-        // hidden. Before any event is picked, canMove is left alone.
+        // hidden, when the spot lets go of it so a later spot's lock holds. While no event is
+        // chosen, canMove is left alone.
         if (arrayEvent != null)
         {
             if (arrayEvent.activeInHierarchy == true) playerMoveMapController.canMove = false;
-            else playerMoveMapController.canMove = true;
+            else { playerMoveMapController.canMove = true; arrayEvent = null; }
         }
     }
 

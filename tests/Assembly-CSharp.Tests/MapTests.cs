@@ -83,6 +83,11 @@ public class MapTests : EngineTest
     private Spot SpotScene<T>() where T : MonoBehaviour
     {
         MapScene();
+        return AddSpot<T>();
+    }
+
+    private Spot AddSpot<T>() where T : MonoBehaviour
+    {
         var spot = new Spot { events = Make("Events") };
         foreach (var name in new[] { "A", "B", "C" }) Make(name, spot.events).SetActive(false);
         var go = Make("Spot");
@@ -108,12 +113,13 @@ public class MapTests : EngineTest
     }
 
     [Fact]
-    public void Action2SpotOpensItsWallAndShowsEachEventOnce() => SpotOpensItsWallAndShowsEachEventOnce<Action_2>("Action_2");
+    public void Action2SpotOpensItsWallAndShowsEachEventOnce() => SpotOpensItsWallAndShowsEachEventOnce<Action_2, Action_1>("Action_2");
 
     [Fact]
-    public void Action1SpotOpensItsWallAndShowsEachEventOnce() => SpotOpensItsWallAndShowsEachEventOnce<Action_1>("Action_1");
+    public void Action1SpotOpensItsWallAndShowsEachEventOnce() => SpotOpensItsWallAndShowsEachEventOnce<Action_1, Action_2>("Action_1");
 
-    private void SpotOpensItsWallAndShowsEachEventOnce<T>(string key) where T : MonoBehaviour
+    /// <summary>Uses a spot of type T, then a spot of type TLater whose lock must hold.</summary>
+    private void SpotOpensItsWallAndShowsEachEventOnce<T, TLater>(string key) where T : MonoBehaviour where TLater : MonoBehaviour
     {
         var spot = SpotScene<T>();
         var untagged = Make("Rock");
@@ -167,6 +173,29 @@ public class MapTests : EngineTest
         Engine.Reset();
         spot = SpotScene<T>();
         Assert.Equal(new[] { "A", "B", "C" }.Where(n => n != first.name && n != second), spot.random.messageArray.Select(e => e.name));
+
+        // Two spots used one after the other, in either order of their creation: while the later
+        // one's event shows, D does not move the player; once it is hidden, D does.
+        foreach (var laterCreatedFirst in new[] { false, true })
+        {
+            Engine.Reset();
+            PlayerPrefs.DeleteAll();
+            MapScene();
+            var later = laterCreatedFirst ? AddSpot<TLater>() : null;
+            var earlier = AddSpot<T>();
+            later ??= AddSpot<TLater>();
+            Use(earlier, player);
+            earlier.Shown.SetActive(false);
+            Use(later, player);
+            float x = player.transform.position.x;
+            Engine.Press("<Keyboard>/d");
+            Engine.Step(10);
+            Assert.Equal(x, player.transform.position.x);
+            later.Shown.SetActive(false);
+            Engine.Step(10);
+            Assert.True(player.transform.position.x > x);
+            Engine.Release("<Keyboard>/d");
+        }
     }
 
     [Fact]
