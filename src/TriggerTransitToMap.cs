@@ -34,10 +34,10 @@ public class TriggerTransitToMap : MonoBehaviour
     {
         if(other.GetComponent<Rigidbody>() != null && other.CompareTag("Player"))
         {
-            // The ray follows the mouse pointer, so the prompt appears only while the pointer is
-            // on a Transit collider inside the trigger.
+            // The ray follows the mouse pointer and sees only transitLayer, so the prompt appears
+            // only while the pointer is on a Transit collider inside the trigger.
             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition),
-                out RaycastHit hit, transitLayer))
+                out RaycastHit hit, Mathf.Infinity, transitLayer))
             {
                 if (hit.collider.CompareTag("Transit"))
                 {

@@ -295,8 +295,12 @@ public class DungeonTests : EngineTest
         transitDoor.transform.position = new Vector3(0, 0, 5);
         Add<BoxCollider>(transitDoor);
         var wall = Make("Wall");
+        wall.layer = 9;
         wall.transform.position = new Vector3(3, 0, 5);
         Add<BoxCollider>(wall);
+        var torch = Make("Torch");
+        torch.transform.position = new Vector3(0, 0, 2);
+        Add<BoxCollider>(torch);
         var trigger = Make("Trigger");
         var prompt = Make("Prompt", trigger);
         var fade = Make("Fade", trigger);
@@ -305,7 +309,7 @@ public class DungeonTests : EngineTest
         var sounds = Add<Sounds>(trigger, ("sounds", new[] { clip }));
         Add<TriggerTransitToMap>(trigger, ("transitLayer", (LayerMask)(1 << 9)), ("interactTextTransit", prompt),
             ("transitAnimateFading", fade), ("sound", sounds));
-        foreach (var go in new[] { transitDoor, wall, trigger }) go.SetActive(true);
+        foreach (var go in new[] { transitDoor, wall, torch, trigger }) go.SetActive(true);
         Engine.Step();
         Assert.False(prompt.activeSelf || fade.activeSelf);
 
