@@ -14,9 +14,10 @@ public class PlayerActionManager : MonoBehaviour
         // Built before the instance check, so OnEnable and OnDisable always have an asset to
         // enable or disable.
         inputActions = new PlayerAction();
+        // A later copy removes itself, so the first manager stays the instance.
         if (instance != null && instance != this)
         {
-            Destroy(instance);
+            Destroy(this);
             return;
         }
         instance = this;

@@ -68,6 +68,13 @@ public class MapTests : EngineTest
         Assert.True(levelPanel.activeSelf);
         Tap("<Keyboard>/tab");
         Assert.False(levelPanel.activeSelf);
+
+        var first = PlayerActionManager.Instance;
+        Actions();
+        Engine.Step();
+        Assert.Same(first, PlayerActionManager.Instance);
+        Tap("<Keyboard>/tab");
+        Assert.True(levelPanel.activeSelf);
     }
 
     private class Spot
