@@ -77,6 +77,11 @@ public class LineTrail : MonoBehaviour
         UpdateVertices();
     }
 
+    private void OnDestroy()
+    {
+        Destroy(mesh);
+    }
+
     /// <summary>
     /// Clears all buffers and gives every point a base vertex plus one extra, stitched to
     /// neighbours into triangles.
@@ -174,7 +179,7 @@ public class LineTrail : MonoBehaviour
             // neighbour already added a vertex for it this frame.
             if(tempVertice.distance >= currentPrecision || tempVertice.added > -1)
             {
-                var main = tempVertice.added < 0 ? tempVertice.index : tempVertice.indicies[tempVertice.indicies.Count-1];
+                var main = tempVertice.added < 0 ? tempVertice.index : tempVertice.indicies[tempVertice.indicies.Count-2];
                 var added = tempVertice.added < 0 ? AddVertice(tempVertice) : tempVertice.index;
                 int left = -1;
                 int right = -1;
@@ -217,10 +222,10 @@ public class LineTrail : MonoBehaviour
                     meshTriangles.Add(added);
                 }
 
-                // Past maxSections vertices per point the oldest is dropped; 3 points and 10
-                // sections cap at 30.
+                // Past maxSections vertices per point the oldest vertex is dropped from the point
+                // that holds it; 3 points and 10 sections cap at 30.
                 if ((right > -1 || left > -1) && meshVertices.Count > maxSections*thisVertices.Length)
-                    RemoveLast(tempVertice);
+                    RemoveLast(System.Array.Find(thisVertices, v => v.indicies.Contains(0)));
             }
             else
             {
@@ -259,8 +264,8 @@ public class LineTrail : MonoBehaviour
         return value;
     }
     /// <summary>
-    /// Removes entry 0 and the first one or two triangles matching vert's links, then shifts every
-    /// stored index down by one.
+    /// Removes vertex 0 from vert, the point that holds it, with every triangle that uses it, then
+    /// shifts every stored index down by one.
     /// </summary>
     private void RemoveLast(Vertice vert)
     {
@@ -268,10 +273,9 @@ public class LineTrail : MonoBehaviour
         meshVertices.RemoveAt(0);
         worldVertices.RemoveAt(0);
         meshUV.RemoveAt(0);
-        if (vert.leftIndex > -1)
-            meshTriangles.RemoveRange(0, 3);
-        if (vert.rightIndex > -1)
-            meshTriangles.RemoveRange(0, 3);
+        for (int j = meshTriangles.Count - 3; j >= 0; j -= 3)
+            if (meshTriangles[j] == 0 || meshTriangles[j+1] == 0 || meshTriangles[j+2] == 0)
+                meshTriangles.RemoveRange(j, 3);
         UpdateIndicies();
     }
     private void UpdateIndicies()
@@ -309,7 +313,7 @@ public class LineTrail : MonoBehaviour
             var last = vert.indicies.Count-1;
             // V is 1 at a point's oldest vertex and falls toward newer ones; the partial distance
             // slides it smoothly between sections.
-            var lastPart = 1f/(last-1);
+            var lastPart = 1f/Mathf.Max(last-1, 1);
 
             for (int j = 0; j <= last; j++)
             {
