@@ -84,6 +84,13 @@ public class MeleeTests : EngineTest
         Assert.All(hits, h => Assert.Same(enemy.GetComponent<Collider>(), h.hit.collider));
         Assert.Equal(3, hits[0].data.distance, 4);
         Assert.Equal(100 - 10 * (2f / 3) * 3, enemy.enemyHealth, 3);
+
+        // A listener that disables the weapon ends its deliveries for the step.
+        area.onHit += data => area.enabled = false;
+        weapon.transform.position = new Vector3(0, 0, 3);
+        Engine.Step();
+        Assert.Equal(2, calls.Count);
+        Assert.False(area.enabled);
     }
 
     [Fact]
@@ -107,6 +114,13 @@ public class MeleeTests : EngineTest
         Assert.All(hits, h => Assert.Equal(2, h.data.hitsCount));
         Assert.Equal(new[] { 0, 1 }, hits.Select(h => h.data.hitIndex));
         Assert.DoesNotContain(hits, h => h.hit.collider.gameObject == other.gameObject);
+
+        // Forced with its own time step, by a listener that disables the weapon at its first hit.
+        hits.Clear();
+        area.onHit += (hit, data) => area.enabled = false;
+        weapon.transform.position = new Vector3(0, 0, 4);
+        area.ForceUpdate(0.5f);
+        Assert.Equal(0.5f, Assert.Single(hits).data.deltaTime);
     }
 
     [Fact]
@@ -245,6 +259,21 @@ public class MeleeTests : EngineTest
         weapon.transform.position = new Vector3(5, 0, 0);
         Engine.Step(13);
         Assert.Single(Shown(drawer));
+
+        enemy.transform.position = new Vector3(5, 0, 0);
+        var single = Add<WeaponHitArea2D>(weapon, ("area", Area2D(CastType2D.Circle, Vector2.zero)), ("layer", (LayerMask)(1 << 11)), ("active", true), ("maxDepth", 1f));
+        Engine.Step();
+        var deltas = new List<float>();
+        single.onHit += (hit, data) => deltas.Add(data.deltaTime);
+        weapon.transform.position = new Vector3(3, 0, 0);
+        single.ForceUpdate(0.5f);
+        Assert.Equal(new[] { 0.5f }, deltas);
+
+        // A listener that disables the weapon ends its deliveries for the step.
+        area.onHit += data => area.enabled = false;
+        weapon.transform.position = new Vector3(6, 0, 0);
+        Engine.Step();
+        Assert.False(area.enabled);
     }
 
     [Fact]

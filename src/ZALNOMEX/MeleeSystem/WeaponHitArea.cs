@@ -52,17 +52,18 @@ namespace ZALNOMEX.MeleeSystem
                 // Frame data and hits are computed separately, both from the same previous
                 // position.
                 if(onAreaFrame != null)
-                    onAreaFrame(area.GetAreaData(transform, Time.deltaTime));
+                    onAreaFrame(area.GetAreaData(transform, timeDelta));
                 
                 if (onHit != null)
                 {
-                    if (area.GetHits(Time.deltaTime, transform, calcDirection, maxDeviation, layer, out AreaData data, out RaycastHit[] hits))
+                    if (area.GetHits(timeDelta, transform, calcDirection, maxDeviation, layer, out AreaData data, out RaycastHit[] hits))
                     {
                         data.hitsCount = hits.Length;
                         for (int i = 0; i < hits.Length; i++)
                         {
                             data.hitIndex = i;
-                            onHit(hits[i], data);
+                            // A listener may disable the weapon, which drops every subscriber.
+                            onHit?.Invoke(hits[i], data);
                         }
                     }
                 }

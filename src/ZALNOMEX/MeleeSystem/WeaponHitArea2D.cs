@@ -105,11 +105,11 @@ namespace ZALNOMEX.MeleeSystem
                 {
                     // Runs before GetHits moves lastPosition, so the frame callback and the hit
                     // sweep see the same motion.
-                    onAreaFrame.Invoke(area.GetAreaData(transform, Time.deltaTime));
+                    onAreaFrame.Invoke(area.GetAreaData(transform, timeDelta));
                 }
 
                 // The cast runs only when something listens for hits.
-                if (onHit != null && area.GetHits(Time.deltaTime, transform, calcDirection, maxDeviation, layer, minDepth, maxDepth, out var data, out var hits))
+                if (onHit != null && area.GetHits(timeDelta, transform, calcDirection, maxDeviation, layer, minDepth, maxDepth, out var data, out var hits))
                 {
                     data.hitsCount = hits.Length;
 
@@ -118,7 +118,8 @@ namespace ZALNOMEX.MeleeSystem
                     for (var i = 0; i < hits.Length; i++)
                     {
                         data.hitIndex = i;
-                        onHit.Invoke(hits[i], data);
+                        // A listener may disable the weapon, which drops every subscriber.
+                        onHit?.Invoke(hits[i], data);
                     }
                 }
             }

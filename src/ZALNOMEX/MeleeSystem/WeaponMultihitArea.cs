@@ -90,7 +90,7 @@ namespace ZALNOMEX.MeleeSystem
                     if (areasData == null) areasData = new AreaData[areas.Length];
                     for (int i = 0; i < areas.Length; i++)
                     {
-                        areasData[i] = areas[i].GetAreaData(transform, Time.deltaTime);
+                        areasData[i] = areas[i].GetAreaData(transform, timeDelta);
                     }
 
                     onAreasFrame(areasData);
@@ -105,7 +105,7 @@ namespace ZALNOMEX.MeleeSystem
                     {
                         // The shared data field is overwritten on each call. Each HitData copies
                         // the struct at the moment it is added.
-                        if (areas[i].GetHits(Time.deltaTime, transform, calcDirection, maxDeviation, layer, out data, out RaycastHit[] hits))
+                        if (areas[i].GetHits(timeDelta, transform, calcDirection, maxDeviation, layer, out data, out RaycastHit[] hits))
                         {
                             for (int j = 0; j < hits.Length; j++)
                             {
@@ -126,6 +126,9 @@ namespace ZALNOMEX.MeleeSystem
                     int counter = 0;
                     foreach (var pair in hitsData)
                     {
+                        // A listener that disables the weapon drops the subscribers and the
+                        // grouping, so the rest of this step's hits go undelivered.
+                        if (onHit == null) break;
                         HitData[] results = new HitData[pair.Value.Count];
                         pair.Value.CopyTo(results, 0);
 
@@ -140,7 +143,7 @@ namespace ZALNOMEX.MeleeSystem
                         onHit(results);
                         counter++;
                     }
-                    hitsData.Clear();
+                    hitsData?.Clear();
                 }
             }
 

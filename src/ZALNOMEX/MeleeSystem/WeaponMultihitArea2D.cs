@@ -131,7 +131,7 @@ namespace ZALNOMEX.MeleeSystem
 
                     for (var i = 0; i < areas.Length; i++)
                     {
-                        areasData[i] = areas[i].GetAreaData(transform, Time.deltaTime);
+                        areasData[i] = areas[i].GetAreaData(transform, timeDelta);
                     }
 
                     onAreasFrame.Invoke(areasData);
@@ -148,7 +148,7 @@ namespace ZALNOMEX.MeleeSystem
                     {
                         // The same data field is reused for every area. Each HitData takes it at
                         // the moment it is added.
-                        if (areas[i].GetHits(Time.deltaTime, transform, calcDirection, maxDeviation, layer, minDepth, maxDepth, out data, out var hits))
+                        if (areas[i].GetHits(timeDelta, transform, calcDirection, maxDeviation, layer, minDepth, maxDepth, out data, out var hits))
                         {
                             for (var j = 0; j < hits.Length; j++)
                             {
@@ -175,6 +175,9 @@ namespace ZALNOMEX.MeleeSystem
                     var iter = 0;
                     foreach (var hit in hitsData)
                     {
+                        // A listener that disables the weapon drops the subscribers and the
+                        // grouping, so the rest of this step's hits go undelivered.
+                        if (onHit == null) break;
                         // Copied into a fresh array so the list can be discarded and the receiver
                         // owns the result.
                         var arr = new HitData[hit.Value.Count];
@@ -191,7 +194,7 @@ namespace ZALNOMEX.MeleeSystem
                     }
 
                     // Grouping spans only one step. The dictionary is kept for reuse.
-                    hitsData.Clear();
+                    hitsData?.Clear();
                 }
             }
 
