@@ -41,7 +41,8 @@ public class Event_11 : MonoBehaviour
     }
     public void Choice_1(Toggle toggle)
     {
-        if (toggle.isOn)
+        // Only the first choice counts: once its outcome is shown, toggling again changes nothing.
+        if (toggle.isOn && message == "")
         {
             // Range(0, 11) returns 0 to 10. Rolls 0–3 kill (4 in 11), 4–6 give +2 to stats[3] (3
             // in 11), and 7–10 give +1 to stats[1] (4 in 11).

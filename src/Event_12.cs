@@ -60,19 +60,22 @@ public class Event_12 : MonoBehaviour
     }
     public void CheckDisciplineStat(Toggle toggle)
     {
-        // Runs on any value change of choice_2, on or off. Passes with stats[6] at 7 or more, and
-        // below that the player dies.
-        if (levelUPPLayer.stats[6] >= 7)
+        // Runs when choice_2 turns on. Passes with stats[6] at 7 or more, and below that the
+        // player dies.
+        if (toggle.isOn)
         {
-            message = "Recall your training and dive as you were taught.";
-            StartCoroutine(Wait(5));
-        }
-        else
-        {
-            message = "You dive in, feeling the pressure of the water and the air in your lungs dwindling. " +
-                "But you remember how to manage it wisely, and that knowledge is just enough to get you through the flooded passage..";
-            StartCoroutine(Wait(3));
-            playerDeathController.PlayerDeath(true);
+            if (levelUPPLayer.stats[6] >= 7)
+            {
+                message = "Recall your training and dive as you were taught.";
+                StartCoroutine(Wait(5));
+            }
+            else
+            {
+                message = "You dive in, feeling the pressure of the water and the air in your lungs dwindling. " +
+                    "But you remember how to manage it wisely, and that knowledge is just enough to get you through the flooded passage..";
+                StartCoroutine(Wait(3));
+                playerDeathController.PlayerDeath(true);
+            }
         }
     }
     IEnumerator Wait(int wait)

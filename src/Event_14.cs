@@ -55,7 +55,8 @@ public class Event_14 : MonoBehaviour
 
     public void Choice_2(Toggle toggle)
     {
-        if (toggle.isOn)
+        // Only the first choice counts: once its outcome is shown, toggling again changes nothing.
+        if (toggle.isOn && message == "")
         {
             message = "You surrender yourself to divine repentance. You pray sincerely and feel that your prayers have been heard. This is a divine blessing. (+ All Stats)";
             // Raises all seven entries with no upper limit, while AddPointToStat stops at 10.

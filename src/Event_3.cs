@@ -49,7 +49,8 @@ public class Event_3 : MonoBehaviour
 
     public void CheckDisciplineStat(Toggle toggle)
     {
-        if (toggle.isOn)
+        // Only the first choice counts: once its outcome is shown, toggling again changes nothing.
+        if (toggle.isOn && message == "")
         {
             // stats[6] passes at 5 or more. Failing costs 50 HP, which can kill, as WashCut's 25
             // does. Both branches start the seven-second close.
@@ -74,7 +75,7 @@ public class Event_3 : MonoBehaviour
 
     public void WashCut(Toggle toggle)
     {
-        if (toggle.isOn)
+        if (toggle.isOn && message == "")
         {
             // Health drops before the death check below, so 25 HP left becomes 0 and triggers
             // death.

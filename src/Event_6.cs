@@ -43,7 +43,8 @@ public class Event_6 : MonoBehaviour
 
     public void Choice_1(Toggle toggle)
     {
-        if (choice_1.isOn)
+        // Only the first choice counts: once its outcome is shown, toggling again changes nothing.
+        if (choice_1.isOn && message == "")
         {
             // The integer Range excludes the upper bound, giving 0 to 10. Rolls 0-3 (4 of 11) cost
             // Morale, 4-6 (3 of 11) heal, and 7-10 (4 of 11) add Strength.

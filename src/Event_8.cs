@@ -51,7 +51,8 @@ public class Event_8 : MonoBehaviour
 
     public void CheckDisciplineStat(Toggle toggle)
     {
-        if (toggle.isOn)
+        // Only the first choice counts: once its outcome is shown, toggling again changes nothing.
+        if (toggle.isOn && message == "")
         {
             // Discipline (stats[6]) passes at 6 or more and then rises by one, so a passed check
             // makes the next one easier.
@@ -81,7 +82,7 @@ public class Event_8 : MonoBehaviour
 
     public void CheckMoraleStat(Toggle toggle)
     {
-        if (toggle.isOn)
+        if (toggle.isOn && message == "")
         {
             // Morale (stats[5]) passes at 5 or more, one below the Discipline threshold above.
             if (levelUPPLayer.stats[5] >= 5)
@@ -107,7 +108,7 @@ public class Event_8 : MonoBehaviour
 
     public void Ignore(Toggle toggle)
     {
-        if (toggle.isOn)
+        if (toggle.isOn && message == "")
         {
             // Health is reduced before the check, so 20 HP left reaches 0 and triggers death.
             PlayerHealth.playerHP -= 20;

@@ -54,7 +54,8 @@ public class Events_5 : MonoBehaviour
     }
     public void Choice_1(Toggle toggle)
     {
-        if (choice_1.isOn)
+        // Only the first choice counts: once its outcome is shown, toggling again changes nothing.
+        if (choice_1.isOn && message == "")
         {
             // With int bounds the maximum is excluded, so Range(0, 2) returns 0 or 1, an even
             // chance.
@@ -90,7 +91,7 @@ public class Events_5 : MonoBehaviour
     }
     public void Choice_2(Toggle toggle)
     {
-        if (choice_2.isOn)
+        if (choice_2.isOn && message == "")
         {
             if (Random.Range(0, 2) == 0)
             {

@@ -121,6 +121,15 @@ public class EventTests : EngineTest
                 }
                 else Assert.Equal(!passed, Dead);
             }
+
+        // A choice that starts on and is turned off checks nothing.
+        Hud();
+        level.stats[6] = 0;
+        var started = Panel("Event_12", p => Choice(p, "choice_2").isOn = true);
+        Choice(started, "choice_2").isOn = false;
+        Engine.Step();
+        Assert.Empty(Engine.Labels);
+        Assert.False(Dead);
     }
 
     [Fact]
@@ -145,6 +154,13 @@ public class EventTests : EngineTest
             Choose(panel, choice);
             Assert.Equal(after, PlayerHealth.playerHP);
             Assert.Equal(dead, Dead);
+
+            // Only the first choice counts: turning it off and on, or picking another, costs no more HP.
+            Choice(panel, choice).isOn = false;
+            if (roll >= 0) Roll(roll, 2);
+            Choose(panel, choice);
+            Choose(panel, choice == "choice_1" ? "choice_2" : "choice_1");
+            Assert.Equal(after, PlayerHealth.playerHP);
         }
     }
 
@@ -168,6 +184,11 @@ public class EventTests : EngineTest
             Assert.Equal(level.stats, Enumerable.Range(0, 7).Select(i => PlayerPrefs.GetInt("Stat_" + i)));
             Assert.Equal(level.stats.Select(s => s.ToString()), level.statTexts.Select(t => t.text));
             Assert.False(Dead);
+
+            Choice(panel, choice).isOn = false;
+            if (roll >= 0) Roll(roll, 11);
+            Choose(panel, choice);
+            Assert.Equal(before.Zip(change, (b, c) => b + c), level.stats);
         }
 
         Hud();
