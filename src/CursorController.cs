@@ -6,14 +6,14 @@ public class CursorController : MonoBehaviour
     public bool isVisibleCursorAndLock(bool visible)
     {
         // Returns whether the cursor was locked before this call, not the state just set.
-        bool isBool = Cursor.lockState == CursorLockMode.Locked;
+        bool wasLocked = Cursor.lockState == CursorLockMode.Locked;
         Cursor.visible = visible;
         if (visible)
         {
             Cursor.lockState = CursorLockMode.None;
-            return isBool;
+            return wasLocked;
         }
         Cursor.lockState = CursorLockMode.Locked;
-        return isBool;
+        return wasLocked;
     }
 }

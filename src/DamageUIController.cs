@@ -15,9 +15,9 @@ public class DamageUIController : MonoBehaviour
     private bool isDamageInput = false;
     private void Start()
     {
-        StartCoroutine(DamageVol());
+        StartCoroutine(ShowDamagePanels());
     }
-    private IEnumerator DamageVol()
+    private IEnumerator ShowDamagePanels()
     {
         while (true)
         {

@@ -46,14 +46,14 @@ public class Event_11 : MonoBehaviour
         {
             // Range(0, 11) returns 0 to 10. Rolls 0–3 kill (4 in 11), 4–6 give +2 to stats[3] (3
             // in 11), and 7–10 give +1 to stats[1] (4 in 11).
-            int randomMessage = Random.Range(0, 11);
-            if (randomMessage <= 3)
+            int roll = Random.Range(0, 11);
+            if (roll <= 3)
             {
                 message = "You put your hand in the crack to find something useful. Your hand gets caught in a trap and you bleed. you try to open it, but to no avail.";
                 StartCoroutine(Wait(4));
                 playerDeathController.PlayerDeath(true);
             }
-            else if (randomMessage > 3 && randomMessage <= 6)
+            else if (roll > 3 && roll <= 6)
             {
                 message = "You found sturdy bracers that are clearly capable of withstanding more than a few hits. (+2 Defense)";
                 // The new stat is shown and saved at once. DeleteAllSaves still clears it when the

@@ -48,8 +48,8 @@ public class Event_6 : MonoBehaviour
         {
             // The integer Range excludes the upper bound, giving 0 to 10. Rolls 0-3 (4 of 11) cost
             // Morale, 4-6 (3 of 11) heal, and 7-10 (4 of 11) add Strength.
-            int Rndm = Random.Range(0, 11);
-            if (Rndm <= 3)
+            int roll = Random.Range(0, 11);
+            if (roll <= 3)
             {
                 message = "While searching the room, you decided to check under the hospital beds. As you leaned down, a giant rat suddenly leaped onto your face. You managed to quickly knock it off and scare it away, but now the dungeon weighs even heavier on your mind. (-1 Morale)";
                 // There is no lower limit, so Morale can drop below zero.
@@ -58,7 +58,7 @@ public class Event_6 : MonoBehaviour
                 levelUPPLayer.SaveDataStat();
                 StartCoroutine(Wait());
             }
-            else if (Rndm > 3 && Rndm <= 6)
+            else if (roll > 3 && roll <= 6)
             {
                 // Heals only below 100, with no cap afterwards, so 95 HP becomes 113.
                 if(PlayerHealth.playerHP < 100)

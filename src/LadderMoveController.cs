@@ -13,8 +13,8 @@ public class LadderMoveController : MonoBehaviour
         {
             isLadder = true;
             Vector2 move = inputManager.MovingLadder();
-            var skr = collision.gameObject.GetComponent<PlayerActionSpeedController>();
-            var playerRig = collision.gameObject.GetComponent<PlayerMoveController>();
+            var speedController = collision.gameObject.GetComponent<PlayerActionSpeedController>();
+            var playerMoveController = collision.gameObject.GetComponent<PlayerMoveController>();
             var playerBody = collision.gameObject.GetComponent<Rigidbody>();
             // Normalized first and then scaled, so the climb runs at speedLadder units per second.
             moveLadder = new Vector2(collision.rigidbody.linearVelocity.x, move.y).normalized * speedLadder;
@@ -25,16 +25,16 @@ public class LadderMoveController : MonoBehaviour
             {
                 playerBody.linearVelocity = new Vector2(collision.rigidbody.linearVelocity.x, moveLadder.y);
                 playerBody.useGravity = false;
-                skr.PlayerActionSpeed(0);
+                speedController.PlayerActionSpeed(0);
 
             }
             else
             {
-                if(playerRig.isGround)
+                if(playerMoveController.isGround)
                 {
                     // The speed field is never assigned here, so this call always passes 0, the
                     // same as the climbing branch.
-                    skr.PlayerActionSpeed(speed);
+                    speedController.PlayerActionSpeed(speed);
                     isLadder = false;
                 }
                 else
@@ -48,11 +48,11 @@ public class LadderMoveController : MonoBehaviour
     }
     private void OnCollisionExit(Collision collision)
     {
-        var skrExit = collision.gameObject.GetComponent<PlayerActionSpeedController>();
+        var speedControllerExit = collision.gameObject.GetComponent<PlayerActionSpeedController>();
         var playerBodyExit = collision.gameObject.GetComponent<Rigidbody>();
-        if (skrExit != null)
+        if (speedControllerExit != null)
         {
-            skrExit.PlayerActionSpeed(speed);
+            speedControllerExit.PlayerActionSpeed(speed);
         }
         if (playerBodyExit != null)
         {

@@ -40,7 +40,7 @@ public class PlayerHealth : MonoBehaviour, SpikeDamage, EventDamage, WeaponDamag
         }
     }
 
-    private void SafePlayerHP()
+    private void SavePlayerHP()
     {
         // A health of zero is never written, so the next load returns the last positive value or
         // the default of 100.
@@ -64,7 +64,7 @@ public class PlayerHealth : MonoBehaviour, SpikeDamage, EventDamage, WeaponDamag
         playerHP = Mathf.Clamp(playerHP, 0, 100);
         isDamage = true;
         PlayerUpdateHP();
-        SafePlayerHP();
+        SavePlayerHP();
     }
 
     public void EventDamage(float eventDamage)
@@ -72,7 +72,7 @@ public class PlayerHealth : MonoBehaviour, SpikeDamage, EventDamage, WeaponDamag
         playerHP -= eventDamage;
         playerHP = Mathf.Clamp(playerHP, 0, 100);
         PlayerUpdateHP();
-        SafePlayerHP();
+        SavePlayerHP();
     }
 
     public void WeaponDamage(float damage)
@@ -81,6 +81,6 @@ public class PlayerHealth : MonoBehaviour, SpikeDamage, EventDamage, WeaponDamag
         playerHP = Mathf.Clamp(playerHP, 0, 100);
         isDamage = true;
         PlayerUpdateHP();
-        SafePlayerHP();
+        SavePlayerHP();
     }
 }

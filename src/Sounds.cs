@@ -8,9 +8,9 @@ public class Sounds : MonoBehaviour
     /// </summary>
     private AudioSource audioSrc => GetComponent<AudioSource>();
 
-    public void PlaySounds(AudioClip clip, float p1 = 1, float p2 = 1.2f)
+    public void PlaySounds(AudioClip clip, float minPitch = 1, float maxPitch = 1.2f)
     {
-        audioSrc.pitch = Random.Range(p1, p2);
+        audioSrc.pitch = Random.Range(minPitch, maxPitch);
         audioSrc.PlayOneShot(clip);
     }
 }
