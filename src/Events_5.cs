@@ -16,7 +16,6 @@ public class Events_5 : MonoBehaviour
     [Header("Проверка на смерть")]
     [SerializeField] private PlayerDeathController playerDeathController;
     private string message = "";
-    private int timer;
     [Header("Шрифт")]
     [SerializeField] private Font font;
     private void Start()

@@ -35,7 +35,7 @@ public class PlayerHealth : MonoBehaviour, SpikeDamage, EventDamage, WeaponDamag
         if (playerHP <= 0)
         {
             deathController.PlayerDeath(true);
-            player.GetComponent<PlayerMoveController>().enabled = false;
+            player.enabled = false;
             player.anim.SetTrigger("isDeath");
         }
     }

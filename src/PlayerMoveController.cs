@@ -128,15 +128,12 @@ public class PlayerMoveController : MonoBehaviour
 
     private void AnimStateController()
     {
-        float __cross = actionMove.x;
-        float __vertical = actionMove.y;
-
         //Движение вертикаль
-        var anim_y = Mathf.Lerp(anim.GetFloat("Y"), __vertical, Time.deltaTime * smoothAnim);
+        var anim_y = Mathf.Lerp(anim.GetFloat("Y"), actionMove.y, Time.deltaTime * smoothAnim);
         anim.SetFloat("Y", anim_y);
 
         //Движение горизонталь
-        var anim_x = Mathf.Lerp(anim.GetFloat("X"), __cross, Time.deltaTime * smoothAnim);
+        var anim_x = Mathf.Lerp(anim.GetFloat("X"), actionMove.x, Time.deltaTime * smoothAnim);
         anim.SetFloat("X", anim_x);
 
         //Прыжок

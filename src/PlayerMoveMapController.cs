@@ -54,18 +54,15 @@ public class PlayerMoveMapController : MonoBehaviour
         {
             // Input is normalized so that diagonal movement is not faster. While canMove is false
             // the last velocity is left unchanged.
-            moving = new Vector2(move.x, move.y).normalized;
+            moving = move.normalized;
             rig.linearVelocity = moving * speed;
         }
     }
 
     private void AnimState()
     {
-        float __cross = move.x;
-        float __vertical = move.y;
-
-        playerAnimator.SetFloat("X", __cross);
-        playerAnimator.SetFloat("Y", __vertical);
+        playerAnimator.SetFloat("X", move.x);
+        playerAnimator.SetFloat("Y", move.y);
     }
 
     private void SavePlayerPosition()

@@ -107,17 +107,17 @@ namespace ZALNOMEX.MeleeSystem
             switch (castType)
             {
                 case CastType.Point:
-                    return Physics.RaycastAll(position, direction, distance, (int)layer);
+                    return Physics.RaycastAll(position, direction, distance, layer);
                 case CastType.Sphere:
-                    return Physics.SphereCastAll(position, radius, direction, distance, (int)layer);
+                    return Physics.SphereCastAll(position, radius, direction, distance, layer);
                 case CastType.Capsule:
                     // The capsule runs from the offset point to offset2, both taken in the
                     // transform's local space; offset2 is taken back by the same move as the start.
-                    return Physics.CapsuleCastAll(position, transform.TransformPoint(offset2) - transform.TransformPoint(offset) + position, radius, direction, distance, (int)layer);
+                    return Physics.CapsuleCastAll(position, transform.TransformPoint(offset2) - transform.TransformPoint(offset) + position, radius, direction, distance, layer);
                 case CastType.Box:
                     // The box uses size directly as half extents, rotated by the transform and
                     // then by the local orientation in Euler degrees.
-                    return Physics.BoxCastAll(position, size, direction, transform.rotation * Quaternion.Euler(orientation), distance, (int)layer);
+                    return Physics.BoxCastAll(position, size, direction, transform.rotation * Quaternion.Euler(orientation), distance, layer);
                 default:
                     // Any other cast type yields null, which GetHits reports as no hit.
                     return null;
