@@ -63,7 +63,7 @@ public class LevelUPPLayer : MonoBehaviour
         {
             if (Experience >= LevelExperience[i])
             {
-                if (Level < 9 + 1)
+                if (Level < 10)
                 {
                     Level++;
                 }

@@ -50,8 +50,8 @@ public class LineTrail : MonoBehaviour
     /// <summary>
     /// Tiny positive start, so the first distance checks emit sections almost at once.
     /// </summary>
-    private float targetPrecision = 0.000000000000000000000000000000000000000000001f;
-    private float currentPrecision = 0.000000000000000000000000000000000000000000001f;
+    private float targetPrecision = float.Epsilon;
+    private float currentPrecision = float.Epsilon;
 
     private MeshFilter _filter;
     private MeshFilter filter
